@@ -37,7 +37,7 @@ namespace UnityEngine
             }
             var running = coroutines.ToArray();
             CallAll("Update");
-            foreach (var coroutine in running.Where(c => !c.owner.destroyed && coroutines.Contains(c)))
+            foreach (var coroutine in running.Where(coroutines.Contains))
             {
                 if (!coroutine.routine.MoveNext())
                 {
