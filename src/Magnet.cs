@@ -30,6 +30,7 @@ public class Magnet : MonoBehaviour
     
     private float rotationSpeed = 700f;
     private float rotationDuration = 0.5f;
+    private Quaternion? restRotation;
 
     private bool magneticField = false;
 
@@ -134,7 +135,8 @@ public class Magnet : MonoBehaviour
 
     private IEnumerator flip()
     {
-        Quaternion initialRotation = MagnetModel.transform.localRotation;
+        // Taken once, at rest, so a flip pressed mid-spin still restores the unturned model.
+        Quaternion initialRotation = restRotation ??= MagnetModel.transform.localRotation;
         float elapsedTime = 0f;
 
         // Polarity and wing materials switch immediately; the spin is only visual.
@@ -152,7 +154,7 @@ public class Magnet : MonoBehaviour
             magneticField = false;
         }
         
-        // Spins about 700 * 0.5 = 350 degrees, then snaps back to the starting rotation.
+        // Spins about 700 * 0.5 = 350 degrees, then snaps back to the rest rotation.
         while (elapsedTime < rotationDuration)
         {
             float step = rotationSpeed * Time.deltaTime;

@@ -108,6 +108,11 @@ public class WeaponTests
         Frames(1, KeyCode.Q);
         Assert.False(magnet.getMagneticField());
         Assert.Same(magnet.RedMat, redWing.material);
+        Frames(5);
+        Frames(1, KeyCode.Q); // again mid-spin
+        Frames(30);
+        Assert.True(magnet.getMagneticField());
+        Assert.Equal(rotation, magnet.MagnetModel.transform.localRotation);
     }
 
     [Fact]
